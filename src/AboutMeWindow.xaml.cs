@@ -6,7 +6,6 @@ using TextExtractor.Models;
 using System.Windows.Media.Imaging;
 using TextExtractor.Utils;
 using System.Windows.Controls;
-using TextExtractor.Services;
 using Microsoft.VisualBasic;
 using Windows.Media.Capture;
 using Windows.Storage;

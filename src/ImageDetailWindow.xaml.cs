@@ -7,7 +7,6 @@ using TextExtractor.Models;
 using System.Windows.Media.Imaging;
 using TextExtractor.Utils;
 using System.Windows.Controls;
-using TextExtractor.Services;
 using Microsoft.VisualBasic;
 using Windows.Media.Capture;
 using Windows.Storage;
@@ -19,6 +18,7 @@ using System.Drawing.Imaging;
 using Microsoft.Win32;
 using System.Security.Cryptography;
 using MahApps.Metro.Controls.Dialogs;
+using BitmapFrame = System.Windows.Media.Imaging.BitmapFrame;
 
 namespace TextExtractor
 {

@@ -55,3 +55,10 @@ public class ExtractLog
 
     public bool Succeeded { get; set; }
 }
+
+public class LanguageModel
+{
+    public string LanguageCode { get; set; }
+    public string CountryName { get; set; }
+    public OCRSpaceHelper.OCRSpaceLanguages LanguageEnumValue { get; set; }
+}

@@ -16,6 +16,8 @@ using GalaSoft.MvvmLight.Messaging;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using System.Linq;
+using System.Runtime.InteropServices;
+using ClosedXML.Excel;
 
 namespace TextExtractor.Utils;
 
@@ -175,6 +177,76 @@ public class PathCollections
     /// </summary>
     public static string AppRoot = Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location);
     public static string logoPath = Path.Combine(AppRoot, "Logo.png");
+    public static string DBPath = Path.Combine(parentPath, "TextExtractor.db");
+    public static string LogPath = Path.Combine(parentPath, "TextExtractorLog.txt");
+}
+
+public class ExceptionHandlingUtils
+{
+    public static void LogException(Exception ex)
+    {
+        File.AppendAllText(PathCollections.LogPath, $"{DateTime.Now:yyyy-MM-dd HH:mm:ss} {ex}{Environment.NewLine}");
+    }
+}
+
+public class ExcelUtils
+{
+    /// <summary>
+    /// Writes one header row with the property names, then one row per item with only those
+    /// properties, in the order given.
+    /// </summary>
+    public static void ExportToExcelWithPropertiesSpecified<T>(List<T> list, string sheetName, string fileName, List<string> propertiesToInclude)
+    {
+        using (var workbook = new XLWorkbook())
+        {
+            var sheet = workbook.Worksheets.Add(sheetName);
+            for (int column = 0; column < propertiesToInclude.Count; column++)
+            {
+                sheet.Cell(1, column + 1).Value = propertiesToInclude[column];
+                var property = typeof(T).GetProperty(propertiesToInclude[column]);
+                for (int row = 0; row < list.Count; row++)
+                {
+                    sheet.Cell(row + 2, column + 1).Value = XLCellValue.FromObject(property.GetValue(list[row]));
+                }
+            }
+            workbook.SaveAs(fileName);
+        }
+    }
+}
+
+/// <summary>
+/// Copies a struct to and from its unmanaged byte layout, such as the bitmap headers of a
+/// clipboard DIB.
+/// </summary>
+public class BinaryStructConverter
+{
+    public static T FromByteArray<T>(byte[] bytes) where T : struct
+    {
+        GCHandle handle = GCHandle.Alloc(bytes, GCHandleType.Pinned);
+        try
+        {
+            return Marshal.PtrToStructure<T>(handle.AddrOfPinnedObject());
+        }
+        finally
+        {
+            handle.Free();
+        }
+    }
+
+    public static byte[] ToByteArray<T>(T value) where T : struct
+    {
+        byte[] bytes = new byte[Marshal.SizeOf<T>()];
+        GCHandle handle = GCHandle.Alloc(bytes, GCHandleType.Pinned);
+        try
+        {
+            Marshal.StructureToPtr(value, handle.AddrOfPinnedObject(), false);
+        }
+        finally
+        {
+            handle.Free();
+        }
+        return bytes;
+    }
 }
 
 public class TextExtractorUtils
