@@ -4,8 +4,11 @@ using System.Net;
 using System.Windows;
 using System.Windows.Threading;
 using ControlzEx.Theming;
+using GalaSoft.MvvmLight.Ioc;
+using MahApps.Metro.Controls.Dialogs;
 using Syncfusion.Licensing;
 using TextExtractor.Utils;
+using TextExtractor.ViewModels;
 
 namespace TextExtractor
 {
@@ -35,6 +38,11 @@ namespace TextExtractor
                     "YOUR_SYNCFUSION_LICENSE_KEY");
 
                 Current.DispatcherUnhandledException += Application_DispatcherUnhandledException;
+                SimpleIoc.Default.Register<SQLiteDBHelper>();
+                SimpleIoc.Default.Register<IDialogCoordinator>(() => DialogCoordinator.Instance);
+                SimpleIoc.Default.Register<TextExtractorViewModel>();
+                SimpleIoc.Default.Register<AboutMeViewModel>();
+                SimpleIoc.Default.Register<ImageDetailViewModel>();
                 base.OnStartup(e);
                 var lastAccentSaved = MVVMLightUtils.GetSavedAccentWithDarkOrLightMode();
                 // Null or empty means no theme was saved, so the default theme stays.

@@ -68,6 +68,7 @@ public partial class MainWindow
     public MainWindow()
     {
         InitializeComponent();
+        DataContext = SimpleIoc.Default.GetInstance<TextExtractorViewModel>();
         // The window starts in image mode, with the PDF viewer and the PDF-only warning hidden.
         pdfViewer.Visibility = Visibility.Hidden;
         imgUploaded.Visibility = Visibility.Visible;

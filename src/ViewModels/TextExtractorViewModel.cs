@@ -491,7 +491,7 @@ namespace TextExtractor.ViewModels
             if (imageSource.Length / 1024 > 2000)
             {
                 var ratio = Math.Round((1 / (decimal)(imageSource.Length * 1.0 / 1200 / 2000)), 2);
-                imageSource = TextExtractorUtils.ResizeImageByRatio((Image.UriSource.AbsolutePath), (double)ratio);
+                imageSource = TextExtractorUtils.ResizeImageByRatio((Image.UriSource.LocalPath), (double)ratio);
 
             }
 
@@ -560,7 +560,7 @@ namespace TextExtractor.ViewModels
                 if (testImageSource.Length / 1024 > 2000)
                 {
                     var ratio = Math.Round((1 / (decimal)(testImageSource.Length * 1.0 / 1200 / 2000)), 2);
-                    testImageSource = TextExtractorUtils.ResizeImageByRatio((Image.UriSource.AbsolutePath), (double)ratio);
+                    testImageSource = TextExtractorUtils.ResizeImageByRatio((Image.UriSource.LocalPath), (double)ratio);
 
                 }
 
