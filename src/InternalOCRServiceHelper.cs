@@ -19,6 +19,11 @@ namespace TextExtractor
 
     public class InternalOCRServiceHelper
     {
+        /// <summary>
+        /// The service's base address, from OCR_SERVICE_URL when that is set.
+        /// </summary>
+        public static string ServiceUrl = Environment.GetEnvironmentVariable("OCR_SERVICE_URL") ?? "https://ocrservice.example";
+
         public OCRSpaceHelper.OCRSpaceLanguages Language { get; set; } = OCRSpaceHelper.OCRSpaceLanguages.eng; //defaul lang
 
         public bool IsHandwriting;
@@ -51,12 +56,12 @@ namespace TextExtractor
                 if(this.IsHandwriting || this.IsPDF)
                 {
                     //use multi-recognition
-                    client = new RestClient(@"https://ocrservice.example//api/ExtractImageViaMR");
+                    client = new RestClient(ServiceUrl + "//api/ExtractImageViaMR");
                 }
                 else
                 {
                     //use fast-recognition
-                    client = new RestClient(@"https://ocrservice.example//api/ExtractImageViaM");
+                    client = new RestClient(ServiceUrl + "//api/ExtractImageViaM");
                 }
               
                 // A timeout of -1 means no timeout, so the await can wait indefinitely on a
@@ -116,7 +121,7 @@ namespace TextExtractor
                 var client = new RestClient();
 
 
-                client = new RestClient(@"https://ocrservice.example//api/LogRateRequest");
+                client = new RestClient(ServiceUrl + "//api/LogRateRequest");
                 client.Timeout = -1;
 
                 var request = new RestRequest(Method.GET);
@@ -149,7 +154,7 @@ namespace TextExtractor
                 // The flag travels in the query string as 1 or 0.
                 int acceptedNum = accepted ? 1 : 0;
 
-                string endwith = @"https://ocrservice.example//api/LogRateRequestNew?accepted=" + acceptedNum.ToString();
+                string endwith = ServiceUrl + "//api/LogRateRequestNew?accepted=" + acceptedNum.ToString();
 
                 client = new RestClient(endwith);
                 client.Timeout = -1;
