@@ -22,7 +22,6 @@ namespace MahApps.Metro.Controls.Dialogs
     public enum MetroDialogColorScheme
     {
         Theme,
-        Accented,
         Inverted
     }
 

@@ -11,7 +11,6 @@ namespace Syncfusion.Windows.PdfViewer
 {
     public enum PdfRenderingEngine
     {
-        Pdfium,
         Wpf
     }
 
