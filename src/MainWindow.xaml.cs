@@ -170,7 +170,9 @@ public partial class MainWindow
             }
             catch (Exception ex)
             {
-                ex.Message.ToString();
+                progressRing.IsActive = false;
+                Utils.ExceptionHandlingUtils.LogException(ex);
+                await this.ShowMessageAsync("Error", ex.Message);
             }
         }
     }
