@@ -486,12 +486,11 @@ namespace TextExtractor.ViewModels
 
             // Files above 2000 KB (integer division, so from 2,049,024 bytes) are shrunk by ratio
             // = 2,400,000 / length, rounded to two places. For example, 4,800,000 bytes gives 0.5.
-            // The resized bytes come from the file behind Image.UriSource, not from the bytes just
-            // read.
-            if (imageSource.Length / 1024 > 2000)
+            // A PDF is kept whole.
+            if (!isPDF && imageSource.Length / 1024 > 2000)
             {
                 var ratio = Math.Round((1 / (decimal)(imageSource.Length * 1.0 / 1200 / 2000)), 2);
-                imageSource = TextExtractorUtils.ResizeImageByRatio((Image.UriSource.LocalPath), (double)ratio);
+                imageSource = TextExtractorUtils.ResizeImageByRatio(FilePath, (double)ratio);
 
             }
 
@@ -560,7 +559,7 @@ namespace TextExtractor.ViewModels
                 if (testImageSource.Length / 1024 > 2000)
                 {
                     var ratio = Math.Round((1 / (decimal)(testImageSource.Length * 1.0 / 1200 / 2000)), 2);
-                    testImageSource = TextExtractorUtils.ResizeImageByRatio((Image.UriSource.LocalPath), (double)ratio);
+                    testImageSource = TextExtractorUtils.ResizeImageByRatio(FilePath, (double)ratio);
 
                 }
 
@@ -570,6 +569,9 @@ namespace TextExtractor.ViewModels
             catch (Exception ex)
             {
                 var errorMessage = ex.Message;
+                ExceptionHandlingUtils.LogException(ex);
+                await dialogService.ShowMessageAsync(this, "Warning", errorMessage, MessageDialogStyle.Affirmative, null);
+                return;
             }
 
 
