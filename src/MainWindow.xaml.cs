@@ -357,15 +357,18 @@ public partial class MainWindow
                 // For example, 14 + 40 + 30000 gives a bfSize of 30054 for a 40-byte info header
                 // and 30000 bytes of pixels.
                 var fileSize = fileHeaderSize + infoHeader.biSize + infoHeader.biSizeImage;
+                // Three colour masks follow a 40-byte header with bitfield compression (3), and a
+                // palette of up to 8 bits a pixel with no colour count holds 2^bits colours.
+                var masksSize = infoHeader.biSize == 40 && infoHeader.biCompression == 3 ? 12 : 0;
+                var colorCount = infoHeader.biClrUsed == 0 && infoHeader.biBitCount <= 8 ? 1 << infoHeader.biBitCount : infoHeader.biClrUsed;
 
-                
                 var fileHeader = BinaryStructConverter.ToByteArray(new BITMAPFILEHEADER
                 {
                     bfType = BITMAPFILEHEADER.BM,
                     bfSize = fileSize,
                     bfReserved1 = 0,
                     bfReserved2 = 0,
-                    bfOffBits = fileHeaderSize + infoHeaderSize + infoHeader.biClrUsed * 4
+                    bfOffBits = fileHeaderSize + infoHeaderSize + masksSize + colorCount * 4
                 });
 
                 //save as png
