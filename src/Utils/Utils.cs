@@ -374,11 +374,12 @@ public class TextExtractorUtils
         byte[] buf = null;
         try
         {
-            // Reads from the stream's current position, so a stream already read to the end
-            // returns fewer or no bytes; null when there is no stream.
+            // Reads the whole stream from its start and leaves it open for the image; null when
+            // there is no stream.
             if (stream != null && stream.Length > 0)
             {
-                using (BinaryReader br = new BinaryReader(stream))
+                stream.Position = 0;
+                using (BinaryReader br = new BinaryReader(stream, System.Text.Encoding.UTF8, true))
                 {
                     buf = br.ReadBytes((int)stream.Length);
                 }
