@@ -288,7 +288,7 @@ public class TextExtractorUtils
                 NewHeight = MaxHeight;
             }
 
-            System.Drawing.Image NewImage = FullsizeImage.GetThumbnailImage(NewWidth, NewHeight, null, IntPtr.Zero);
+            using System.Drawing.Image NewImage = FullsizeImage.GetThumbnailImage(NewWidth, NewHeight, null, IntPtr.Zero);
 
             // Clear handle to original file so that we can overwrite it if necessary
             FullsizeImage.Dispose();
@@ -324,7 +324,7 @@ public class TextExtractorUtils
 
             // Both sides scale by the same ratio with rounding, e.g. 1001x600 at 0.5 gives
             // 501x300.
-            var image2 = image1.GetThumbnailImage((int)Math.Round(image1.Width * resizeRatio), (int)Math.Round(image1.Height * resizeRatio), null, nint.Zero);
+            using var image2 = image1.GetThumbnailImage((int)Math.Round(image1.Width * resizeRatio), (int)Math.Round(image1.Height * resizeRatio), null, nint.Zero);
 
             // Clear handle to original file so that we can overwrite it if necessary
             image1.Dispose();
