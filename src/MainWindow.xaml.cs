@@ -216,7 +216,7 @@ public partial class MainWindow
         SimpleIoc.Default.Register<TextExtractorViewModel>();
     }
 
-    private void btnOpenFile_Click(object sender, RoutedEventArgs e)
+    private async void btnOpenFile_Click(object sender, RoutedEventArgs e)
     {
         lblFilePath.Content = "";
         // Create OpenFileDialog 
@@ -264,7 +264,8 @@ public partial class MainWindow
             }
             catch (Exception ex)
             {
-                ex.Message.ToString();
+                Utils.ExceptionHandlingUtils.LogException(ex);
+                await this.ShowMessageAsync("Error", ex.Message);
             }
         }
     }
