@@ -121,7 +121,7 @@ public partial class MainWindow
                 {
                     var tesseractHelper = new tesseractHelper();
                     progressRing.IsActive = true;
-                    extractedText = await tesseractHelper.ExtractTest(desiredImage);
+                    extractedText = await tesseractHelper.ExtractText(desiredImage);
                     progressRing.IsActive = false;
                 }
 

@@ -12,7 +12,7 @@ namespace TextExtractor
     /// </summary>
     public class tesseractHelper
     {
-        public Task<string> ExtractTest(byte[] imageBytes)
+        public Task<string> ExtractText(byte[] imageBytes)
         {
             return Task.Run(() =>
             {

@@ -592,7 +592,7 @@ namespace TextExtractor.ViewModels
                     tesseractHelper tHelper = new tesseractHelper();
 
                     IsRunning = true;
-                    ExtractedText = await tHelper.ExtractTest(testImageSource);
+                    ExtractedText = await tHelper.ExtractText(testImageSource);
                     IsRunning = false;
                     if (string.IsNullOrEmpty(ExtractedText))
                     {
@@ -605,7 +605,7 @@ namespace TextExtractor.ViewModels
                 tesseractHelper tHelper = new tesseractHelper();
 
                 IsRunning = true;
-                ExtractedText = await tHelper.ExtractTest(testImageSource);
+                ExtractedText = await tHelper.ExtractText(testImageSource);
                 IsRunning = false;
                 if (string.IsNullOrEmpty(ExtractedText))
                 {

@@ -32,13 +32,13 @@ namespace TextExtractor.Tests
         [Fact]
         public async Task LocalOcrReadsTheWordsOfAPicture()
         {
-            Assert.Equal("Invoice Total Paid", await new tesseractHelper().ExtractTest(Words));
+            Assert.Equal("Invoice Total Paid", await new tesseractHelper().ExtractText(Words));
         }
 
         [Fact]
         public async Task LocalOcrGivesAnEmptyStringForEmptyBytes()
         {
-            Assert.Equal("", await new tesseractHelper().ExtractTest(new byte[0]));
+            Assert.Equal("", await new tesseractHelper().ExtractText(new byte[0]));
         }
 
         [Fact]
