@@ -177,7 +177,7 @@ public partial class MainWindow
         }
     }
 
-    private void DashBetweenUnitAndShelf_Toggled(object sender, RoutedEventArgs e)
+    private void DarkModeSwitch_Toggled(object sender, RoutedEventArgs e)
     {
         ChangeThemeBasedOnSelection();
     }
@@ -189,19 +189,19 @@ public partial class MainWindow
 
     private void ChangeThemeBasedOnSelection()
     {
-        var selectedTheme = "";
+        var accent = "";
         // With no accent selected, flipping the dark/light switch changes nothing.
         if (AccentSelector.SelectedItem != null)
         {
-            selectedTheme = AccentSelector.SelectedItem.ToString();
+            accent = AccentSelector.SelectedItem.ToString();
             // Theme names take the form "Dark.<accent>" or "Light.<accent>", for example
             // "Dark.Blue".
-            var complineText = (DashBetweenUnitAndShelf.IsOn ? "Dark." : "Light.") + selectedTheme;
-            ThemeManager.Current.ChangeTheme(this, complineText);
-            ThemeManager.Current.ChangeTheme(Application.Current, complineText);
+            var themeName = (DarkModeSwitch.IsOn ? "Dark." : "Light.") + accent;
+            ThemeManager.Current.ChangeTheme(this, themeName);
+            ThemeManager.Current.ChangeTheme(Application.Current, themeName);
             // The chosen theme name is saved to the SelectedAccent path, overwriting any earlier
             // value.
-            File.WriteAllText(SelectedAccent, complineText);
+            File.WriteAllText(SelectedAccent, themeName);
         }
     }
 
