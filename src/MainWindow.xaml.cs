@@ -278,19 +278,19 @@ public partial class MainWindow
 
         var vm = new ImageDetailViewModel();
         vm.SetVM(img);
-        var str = new ImageDetailWindow();
-        str.DataContext = vm;
-        str.Show();
-        str.Focus();
-        str.Activate();
+        var detailWindow = new ImageDetailWindow();
+        detailWindow.DataContext = vm;
+        detailWindow.Show();
+        detailWindow.Focus();
+        detailWindow.Activate();
     }
 
     private void TextBox_GotFocus(object sender, RoutedEventArgs e)
     {
         var text = (System.Windows.Controls.TextBox)e.Source;
         // Focusing a text box inside a row selects that row, so commands bound to
-        // TvBox.SelectedItem act on the row being edited.
-        TvBox.SelectedItem = text.DataContext;
+        // lvSavedTexts.SelectedItem act on the row being edited.
+        lvSavedTexts.SelectedItem = text.DataContext;
     }
 
     private void ToggleSwitch_Toggled(object sender, RoutedEventArgs e)
@@ -304,8 +304,8 @@ public partial class MainWindow
     {
         // The toggle switch selects its row in the same way, before the toggle runs the bookmark
         // command.
-        var text = (MahApps.Metro.Controls.ToggleSwitch)e.Source;
-        TvBox.SelectedItem = text.DataContext;
+        var toggleSwitch = (MahApps.Metro.Controls.ToggleSwitch)e.Source;
+        lvSavedTexts.SelectedItem = toggleSwitch.DataContext;
     }
 
     private async void btnTranslate_Click(object sender, RoutedEventArgs e)
