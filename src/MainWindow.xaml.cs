@@ -90,7 +90,7 @@ public partial class MainWindow
                 // subtracted. Only the page on screen is sent to OCR.
                 var page = pdfViewer.ExportAsImage(pdfViewer.CurrentPage - 1);
                 // If the page cannot be exported, this empty array is what the OCR calls receive.
-                var desiredImage = (new byte[0]);
+                var desiredImage = new byte[0];
                 if (page != null)
                 {
                     using (var stream = new MemoryStream())
@@ -108,12 +108,12 @@ public partial class MainWindow
                 var language = OCRSpaceLanguages.eng;
                 var handwriting = ckbHandwriting.IsChecked ?? false;
 
-                var ocrSpaceAPIHelper = new InternalOCRServiceHelper(
+                var ocrServiceHelper = new InternalOCRServiceHelper(
                     language,
                     handwriting,
                     true);
                 progressRing.IsActive = true;
-                extractedText = await ocrSpaceAPIHelper.ExtractTextViaInternalOCRService(desiredImage);
+                extractedText = await ocrServiceHelper.ExtractTextViaInternalOCRService(desiredImage);
                 progressRing.IsActive = false;
 
                 // Local Tesseract runs only when the online service returns null or empty text.
@@ -149,7 +149,7 @@ public partial class MainWindow
 
                         if (result == MessageDialogResult.Affirmative)
                         {
-                            var showResult = await Launcher.LaunchUriAsync(new Uri("ms-windows-store://review/?ProductId=YOUR_STORE_PRODUCT_ID"));
+                            await Launcher.LaunchUriAsync(new Uri("ms-windows-store://review/?ProductId=YOUR_STORE_PRODUCT_ID"));
                             feedbackResult = true;
                         }
 
@@ -162,9 +162,8 @@ public partial class MainWindow
                         // feedbackResult records which one they chose.
                         sqLiteDBHelper.InsertReviewRequest(reviewRequest);
 
-                        var Api = new InternalOCRServiceHelper(OCRSpaceLanguages.eng, false, false);
                         //Review Logic - End
-                        await Api.LogReviewAndRateRequestNew(feedbackResult);
+                        await new InternalOCRServiceHelper(OCRSpaceLanguages.eng, false, false).LogReviewAndRateRequestNew(feedbackResult);
                     }
                 }
             }
