@@ -24,7 +24,7 @@ namespace TextExtractor
         /// </summary>
         public static string ServiceUrl = Environment.GetEnvironmentVariable("OCR_SERVICE_URL") ?? "https://ocrservice.example";
 
-        public OCRSpaceHelper.OCRSpaceLanguages Language { get; set; } = OCRSpaceHelper.OCRSpaceLanguages.eng; //defaul lang
+        public OCRSpaceHelper.OCRSpaceLanguages Language { get; set; } = OCRSpaceHelper.OCRSpaceLanguages.eng; //default language
 
         public bool IsHandwriting;
 
@@ -49,7 +49,7 @@ namespace TextExtractor
             string extractedText = "";
             try
             {
-                var client = new RestClient();
+                RestClient client;
 
                 // Handwriting or PDF input takes the multi-recognition route; everything else
                 // takes the fast route.
@@ -118,19 +118,14 @@ namespace TextExtractor
 
             try
             {
-                var client = new RestClient();
-
-
-                client = new RestClient(ServiceUrl + "//api/LogRateRequest");
+                var client = new RestClient(ServiceUrl + "//api/LogRateRequest");
                 client.Timeout = -1;
 
                 var request = new RestRequest(Method.GET);
                 request.AddHeader("Authorization", "Basic <BASIC_AUTH_CREDENTIALS>");
                 request.AddHeader("Content-Type", "application/json");
 
-                IRestResponse response = await client.ExecuteAsync(request);
-
-                var result = response.Content;
+                await client.ExecuteAsync(request);
 
                 logged = true;
             }
@@ -148,24 +143,19 @@ namespace TextExtractor
 
             try
             {
-                var client = new RestClient();
-
-
                 // The flag travels in the query string as 1 or 0.
                 int acceptedNum = accepted ? 1 : 0;
 
-                string endwith = ServiceUrl + "//api/LogRateRequestNew?accepted=" + acceptedNum.ToString();
+                string url = ServiceUrl + "//api/LogRateRequestNew?accepted=" + acceptedNum.ToString();
 
-                client = new RestClient(endwith);
+                var client = new RestClient(url);
                 client.Timeout = -1;
 
                 var request = new RestRequest(Method.POST);
                 request.AddHeader("Authorization", "Basic <BASIC_AUTH_CREDENTIALS>");
                 request.AddHeader("Content-Type", "application/json");
 
-                IRestResponse response = await client.ExecuteAsync(request);
-
-                var result = response.Content;
+                await client.ExecuteAsync(request);
 
                 logged = true;
             }
