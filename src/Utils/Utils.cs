@@ -314,24 +314,24 @@ public class TextExtractorUtils
     {
         try
         {
-            var image1 = System.Drawing.Image.FromFile(OriginalFile);
+            var fullsizeImage = System.Drawing.Image.FromFile(OriginalFile);
 
             //due to the picture shake upside down in some cases in TextSharp
             //please refer the link below to get more tips
             //https://stackoverflow.com/questions/6222053/why-does-image-getthumbnailimage-cause-my-image-to-be-rotated
-            image1.RotateFlip(System.Drawing.RotateFlipType.Rotate180FlipNone);
-            image1.RotateFlip(System.Drawing.RotateFlipType.Rotate180FlipNone);
+            fullsizeImage.RotateFlip(System.Drawing.RotateFlipType.Rotate180FlipNone);
+            fullsizeImage.RotateFlip(System.Drawing.RotateFlipType.Rotate180FlipNone);
 
             // Both sides scale by the same ratio with rounding, e.g. 1001x600 at 0.5 gives
             // 501x300.
-            using var image2 = image1.GetThumbnailImage((int)Math.Round(image1.Width * resizeRatio), (int)Math.Round(image1.Height * resizeRatio), null, nint.Zero);
+            using var resizedImage = fullsizeImage.GetThumbnailImage((int)Math.Round(fullsizeImage.Width * resizeRatio), (int)Math.Round(fullsizeImage.Height * resizeRatio), null, nint.Zero);
 
             // Clear handle to original file so that we can overwrite it if necessary
-            image1.Dispose();
+            fullsizeImage.Dispose();
 
             //get bytes to insert into databased with blob
             MemoryStream ms = new MemoryStream();
-            image2.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
+            resizedImage.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
 
             byte[] bmpBytes = ms.ToArray();
             ms.Close();

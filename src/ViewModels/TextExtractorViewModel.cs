@@ -519,7 +519,7 @@ namespace TextExtractor.ViewModels
         private async void ExtractTextFromImage()
         {
             ExtractedText = "";
-            byte[] testImageSource = null;
+            byte[] imageBytes = null;
             // Throws if SelectedLanguage is out of range for Languages.
             var selectedLanguage = Languages[SelectedLanguage].LanguageCode;
             bool showMaxSizeWarning = false;
@@ -548,18 +548,18 @@ namespace TextExtractor.ViewModels
                 using (FileStream fs = File.Open(FilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     int size = Convert.ToInt32(fs.Length);
-                    testImageSource = new byte[size];
-                    fs.Read(testImageSource, 0, size);
+                    imageBytes = new byte[size];
+                    fs.Read(imageBytes, 0, size);
                 }
 
                 #region Resize image
 
                 // Same size threshold and ratio as in SaveExtractText, e.g. 4,800,000 bytes gives
                 // a ratio of 0.5.
-                if (testImageSource.Length / 1024 > 2000)
+                if (imageBytes.Length / 1024 > 2000)
                 {
-                    var ratio = Math.Round((1 / (decimal)(testImageSource.Length * 1.0 / 1200 / 2000)), 2);
-                    testImageSource = TextExtractorUtils.ResizeImageByRatio(FilePath, (double)ratio);
+                    var ratio = Math.Round((1 / (decimal)(imageBytes.Length * 1.0 / 1200 / 2000)), 2);
+                    imageBytes = TextExtractorUtils.ResizeImageByRatio(FilePath, (double)ratio);
 
                 }
 
@@ -581,7 +581,7 @@ namespace TextExtractor.ViewModels
 
                 IsRunning = true;
 
-                ExtractedText = await helper.ExtractTextViaInternalOCRService(testImageSource);
+                ExtractedText = await helper.ExtractTextViaInternalOCRService(imageBytes);
 
                 IsRunning = false;
 
@@ -592,7 +592,7 @@ namespace TextExtractor.ViewModels
                     tesseractHelper tHelper = new tesseractHelper();
 
                     IsRunning = true;
-                    ExtractedText = await tHelper.ExtractText(testImageSource);
+                    ExtractedText = await tHelper.ExtractText(imageBytes);
                     IsRunning = false;
                     if (string.IsNullOrEmpty(ExtractedText))
                     {
@@ -605,7 +605,7 @@ namespace TextExtractor.ViewModels
                 tesseractHelper tHelper = new tesseractHelper();
 
                 IsRunning = true;
-                ExtractedText = await tHelper.ExtractText(testImageSource);
+                ExtractedText = await tHelper.ExtractText(imageBytes);
                 IsRunning = false;
                 if (string.IsNullOrEmpty(ExtractedText))
                 {
