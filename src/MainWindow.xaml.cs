@@ -233,10 +233,10 @@ public partial class MainWindow
             try
             {
                 var selectedPath = dlg.FileName;
-                var ext = new FileInfo(dlg.FileName);
+                var fileInfo = new FileInfo(dlg.FileName);
                 lblFilePath.Content = selectedPath;
                 // The extension check ignores case, so ".PDF" also opens in the PDF viewer.
-                if (ext.Extension.ToLower() == ".pdf")
+                if (fileInfo.Extension.ToLower() == ".pdf")
                 {
                     // The PDF viewer and the image are stacked in the same grid cell, so exactly
                     // one of them is made visible.
